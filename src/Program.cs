@@ -162,6 +162,10 @@ namespace RunContact
 
 							MessageBox.Show("Сообщение оправлено адресату...", ss);
 						}
+						catch (Exception ex)
+						{
+							MessageBox.Show(ex.Message, ss);
+						}
 						finally
 						{
 							if (session != null)
