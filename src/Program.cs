@@ -52,20 +52,20 @@ namespace RunContact
 
 			string ResDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
 
-			string ss = "";
+			string Number = "";
 
 			try
 			{
 				// A missing key or value yields an empty number, which routes to the contact
 				// manager window.
-				ss = Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\SELVILINContactManager\\Today\\Items\\" + CaptPos, "Number", "").ToString();
+				Number = Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\SELVILINContactManager\\Today\\Items\\" + CaptPos, "Number", "").ToString();
 			}
 			catch
 			{
 				/* do nothing */
 			}
 
-			if (ss.Length > 0)
+			if (Number.Length > 0)
 			{
 				// Stored DefAction is used only when no action option was given; an unreadable
 				// value falls back to the action window (0).
@@ -138,13 +138,13 @@ namespace RunContact
 
 					case 1:
 						Phone thisPhone = new Phone();
-						thisPhone.Talk(ss);
+						thisPhone.Talk(Number);
 						break;
 
 					case 2:
 						// Quotes are stripped from the number so it cannot end the quoted -to
 						// argument early.
-						Process.Start("\\Windows\\tmail.exe", "-service \"SMS\" -to \"" + ss.Replace("\"", "") + "\" -body \"\"");
+						Process.Start("\\Windows\\tmail.exe", "-service \"SMS\" -to \"" + Number.Replace("\"", "") + "\" -body \"\"");
 						break;
 
 					case 3:
@@ -156,15 +156,15 @@ namespace RunContact
 							{
 								throw new ArgumentException("SMS сервис не активизирован...");
 							}
-							SmsMessage msg = new SmsMessage(ss, MsgText);
+							SmsMessage msg = new SmsMessage(Number, MsgText);
 
 							msg.Send();
 
-							MessageBox.Show("Сообщение оправлено адресату...", ss);
+							MessageBox.Show("Сообщение оправлено адресату...", Number);
 						}
 						catch (Exception ex)
 						{
-							MessageBox.Show(ex.Message, ss);
+							MessageBox.Show(ex.Message, Number);
 						}
 						finally
 						{
