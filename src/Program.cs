@@ -131,14 +131,11 @@ namespace RunContact
 				switch (RunType)
 				{
 					case 0:
-						string fname = ResDir + "\\ActContact.exe";
-						ProcessStartInfo psi = new ProcessStartInfo(fname, "-pos=" + CaptPos + " -pw=" + CaptPW + " -ph=" + CaptPH);
-						Process.Start(psi);
+						Process.Start(ResDir + "\\ActContact.exe", "-pos=" + CaptPos + " -pw=" + CaptPW + " -ph=" + CaptPH);
 						break;
 
 					case 1:
-						Phone thisPhone = new Phone();
-						thisPhone.Talk(Number);
+						new Phone().Talk(Number);
 						break;
 
 					case 2:
@@ -156,9 +153,7 @@ namespace RunContact
 							{
 								throw new ArgumentException("SMS сервис не активизирован...");
 							}
-							SmsMessage msg = new SmsMessage(Number, MsgText);
-
-							msg.Send();
+							new SmsMessage(Number, MsgText).Send();
 
 							MessageBox.Show("Сообщение оправлено адресату...", Number);
 						}
@@ -183,9 +178,7 @@ namespace RunContact
 			{
 				/* ContactManager PopupWindow*/
 
-				string fnamex = ResDir + "\\ContactManager.exe";
-				ProcessStartInfo psix = new ProcessStartInfo(fnamex, "-pos=" + CaptPos + " -pw=" + CaptPW + " -ph=" + CaptPH);
-				Process.Start(psix);
+				Process.Start(ResDir + "\\ContactManager.exe", "-pos=" + CaptPos + " -pw=" + CaptPW + " -ph=" + CaptPH);
 			}
 		}
 	}
